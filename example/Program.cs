@@ -96,7 +96,7 @@ public static class Program
         var gc = Make("GameController", 0, 0, 0);
         var flow = gc.AddComponent<GameFlow>();
         var ai = gc.AddComponent<EnemyAI>();
-        var cam = gc.AddComponent<CamreaStuff>();
+        var cam = gc.AddComponent<CameraStuff>();
 
         var player = Make("Player", 0, 0, 0, null, "Player", 0.5f);
         player.AddComponent<Rigidbody>();

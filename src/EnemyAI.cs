@@ -10,7 +10,7 @@ public class EnemyAI : MonoBehaviour
     public GameObject model;
     
     public GameFlow controller;
-    public CamreaStuff camControl;
+    public CameraStuff camControl;
 
     public NavMeshAgent aiController;
 

@@ -23,7 +23,7 @@ public class GameTests
 
     static GameObject Find(string name) => GameObject.Find(name);
     static GameFlow Flow => Find("GameController").GetComponent<GameFlow>();
-    static CamreaStuff Cam => Find("GameController").GetComponent<CamreaStuff>();
+    static CameraStuff Cam => Find("GameController").GetComponent<CameraStuff>();
     static GameObject[] Guns => Camera.main.GetComponent<WeaponController>().guns;
     static GameObject Monster => Flow.enemy.gameObject;
     static bool Controls => Find("Player").GetComponent<FPSController>().enabled;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class CamreaStuff : MonoBehaviour
+public class CameraStuff : MonoBehaviour
 {
     Camera mainCam;
     Camera sideCam;
