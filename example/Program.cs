@@ -100,7 +100,7 @@ public static class Program
 
         var player = Make("Player", 0, 0, 0, null, "Player", 0.5f);
         player.AddComponent<Rigidbody>();
-        var helf = player.AddComponent<PLayerHelf>();
+        var helf = player.AddComponent<PlayerHelf>();
         var eye = Make("Main Camera", 0, 1.6f, 0, player.transform, "MainCamera");
         eye.AddComponent<Camera>();
         var wc = eye.AddComponent<WeaponController>();

@@ -6,7 +6,7 @@ using UnityModifiedFPSController;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
-public class PLayerHelf : MonoBehaviour
+public class PlayerHelf : MonoBehaviour
 {
     Rigidbody rb;
     public NavMeshAgent aiController;
