@@ -57,9 +57,9 @@ public class CameraStuff : MonoBehaviour
                 {
                     facethingy.gameObject.SetActive(true);
 
-                    Vector2 viewportPosition = sideCam.WorldToScreenPoint(faceTarget.position);
-                    Vector2 proportionalPosition = new Vector2(viewportPosition.x * camCanvas.rect.width / sideCam.pixelWidth,
-                                                            viewportPosition.y * camCanvas.rect.height / sideCam.pixelHeight);
+                    Vector2 screenPosition = sideCam.WorldToScreenPoint(faceTarget.position);
+                    Vector2 proportionalPosition = new Vector2(screenPosition.x * camCanvas.rect.width / sideCam.pixelWidth,
+                                                            screenPosition.y * camCanvas.rect.height / sideCam.pixelHeight);
 
                     facethingy.anchoredPosition = proportionalPosition - camCanvas.sizeDelta / 2f;
 

@@ -81,7 +81,7 @@ public class OpenDoor : MonoBehaviour
 
     IEnumerator MoveDoor ()
     {
-        float tiem = 0f;
+        float time = 0f;
        
         originalAng = this.transform.localRotation;
 
@@ -108,10 +108,10 @@ public class OpenDoor : MonoBehaviour
             }
         }
 
-        while (tiem < 1f)
+        while (time < 1f)
         {
-            this.transform.localRotation = Quaternion.Lerp(originalAng, newAng, tiem);
-            tiem += Time.deltaTime * 5;
+            this.transform.localRotation = Quaternion.Lerp(originalAng, newAng, time);
+            time += Time.deltaTime * 5;
 
             yield return null;
         }

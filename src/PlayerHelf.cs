@@ -56,7 +56,7 @@ public class PlayerHelf : MonoBehaviour
         slider.gameObject.SetActive(false);
         collect.gameObject.SetActive(false);
 
-        float tiem = 0f;
+        float time = 0f;
 
         Quaternion org = maincam.transform.rotation;
         Quaternion end = Quaternion.LookRotation(face.position - maincam.transform.position);
@@ -64,11 +64,11 @@ public class PlayerHelf : MonoBehaviour
         Quaternion orgE = enemyNeckBone.transform.rotation;
         Quaternion endE = Quaternion.LookRotation(maincam.transform.position - enemyNeckBone.position);
 
-        while (tiem < 1f)
+        while (time < 1f)
         {
-            tiem += Time.deltaTime * 6;
-            maincam.transform.rotation = Quaternion.Lerp(org, end, tiem);
-            enemyNeckBone.rotation = Quaternion.Lerp(orgE, endE, tiem);
+            time += Time.deltaTime * 6;
+            maincam.transform.rotation = Quaternion.Lerp(org, end, time);
+            enemyNeckBone.rotation = Quaternion.Lerp(orgE, endE, time);
             yield return null;
         }
 
@@ -81,13 +81,13 @@ public class PlayerHelf : MonoBehaviour
         Vector3 orgPos = face.position - offset;
         Vector3 endPos = maincam.transform.position - offset;
 
-        tiem = 0f;
+        time = 0f;
 
-        while (tiem < 1f)
+        while (time < 1f)
         {
             
-            enemyModel.position = Vector3.Lerp(orgPos, endPos, tiem);
-            tiem += Time.deltaTime * 8;
+            enemyModel.position = Vector3.Lerp(orgPos, endPos, time);
+            time += Time.deltaTime * 8;
             yield return null;
         }
 
