@@ -111,18 +111,15 @@ public class GameFlow : MonoBehaviour
         float maxrange = 25f;
         float lerp = 0f;
 
-        float inte = 0f;
-
         while(true)
         {
             float holder = Mathf.Clamp(Vector3.Distance(player.position, enemy.position) - minrange, 0f, maxrange - minrange);
             print("temp: " + holder + " minmax: " + (maxrange - minrange));
             lerp = holder / (maxrange - minrange);
 
-            inte = Mathf.Lerp(0.25f, 1.5f, lerp);
             print("Frac: " + lerp);
             sources[2].Play();
-            yield return new WaitForSeconds(inte);
+            yield return new WaitForSeconds(Mathf.Lerp(0.25f, 1.5f, lerp));
         }
     }
 }
