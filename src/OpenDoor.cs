@@ -20,7 +20,7 @@ public class OpenDoor : MonoBehaviour
     {
         gf = GameObject.Find("GameController").GetComponent<GameFlow>();
 
-        ac = gameObject.AddComponent(typeof(AudioSource)) as AudioSource;
+        ac = gameObject.AddComponent<AudioSource>();
         ac.volume = 0.2f;
         ac.spatialBlend = 1f;
     }

@@ -40,11 +40,9 @@ public class GameObject : Object
         activeSelf = on;
     }
 
-    public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-
-    public Component AddComponent(Type t)
+    public T AddComponent<T>() where T : Component, new()
     {
-        var c = (Component)Activator.CreateInstance(t);
+        var c = new T();
         c.gameObject = this;
         if (c is Transform n)
         {
